@@ -16,6 +16,7 @@ public class GameControllers : MonoBehaviour
     public static GameControllers instance;
     private GameState _gameState;
     public string currentLanguage;
+    public bool Donaters;
     public static string NextScene = "start";
     private string lastScene;
     private XmlDocument currentLanguageXml;
@@ -114,6 +115,23 @@ public class GameControllers : MonoBehaviour
     public string GetWordOfCurrentLanguage(string key)
     {
         return dictionary.ContainsKey(key) ? dictionary[key].ToString() : string.Empty;
+    }
+
+    public void ToInAppSceneLoad()
+    {
+        LoadInApp(false);
+    }
+
+    public void ToDonaterInAppSceneLoad()
+    {
+        LoadInApp(true);
+    }
+
+    void LoadInApp(bool donaters)
+    {
+        lastScene = SceneManager.GetActiveScene().name;
+        Donaters = donaters;
+        SceneManager.LoadScene("InApp");
     }
 
     public void ToLastScene()

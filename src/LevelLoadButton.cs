@@ -75,8 +75,7 @@ public class LevelLoadButton : MonoBehaviour
     IEnumerator Ads(bool cross)
     {
         yield return new WaitForSeconds(0.2f);
-        if (cross) GameControllers.instance.ShowAdsChartboost();
-        else GameControllers.instance.ShowAdsInter();
+        AdManager.ShowInter(cross ? "MenuCross" : "Menu");
     }
 
     public void LoadScene()
@@ -95,7 +94,7 @@ public class LevelLoadButton : MonoBehaviour
         NextButton.gameObject.SetActive(true);
         BuyButton.gameObject.SetActive(false);
         PlayButton.gameObject.SetActive(false);
-        if (!backButtonClick) GameControllers.instance.ShowAdsInter(); 
+        if (!backButtonClick) AdManager.ShowInter("MainMenu");
     }
 
     public void SelectCar()
@@ -112,7 +111,7 @@ public class LevelLoadButton : MonoBehaviour
         PlayButton.gameObject.SetActive(true);
         PlayButton.onClick.RemoveAllListeners();
         PlayButton.onClick.AddListener(() => SelectMap()); ;
-        if (!backButtonClick) GameControllers.instance.ShowAdsInter();
+        if (!backButtonClick) AdManager.ShowInter("SelectCar");
     }
 
     public void SelectMap()
@@ -128,7 +127,7 @@ public class LevelLoadButton : MonoBehaviour
         PlayButton.gameObject.SetActive(true);
         PlayButton.onClick.RemoveAllListeners();
         PlayButton.onClick.AddListener(() => { LoadScene(); });
-        if (!backButtonClick) GameControllers.instance.ShowAdsInter();
+        if (!backButtonClick) AdManager.ShowInter("SelectMap");
     }
 
     public void RemoveAdsWindow()
@@ -172,8 +171,7 @@ public class LevelLoadButton : MonoBehaviour
 
     public void OnWatchAds()
     { 
-        GameControllers.instance.ShowAdsVideo();
-        GameControllers.instance.award = (success) =>
+        AdManager.ShowRewarded((success) =>
         {
             if (success)
             {
@@ -181,12 +179,12 @@ public class LevelLoadButton : MonoBehaviour
                 PlayerPrefs.Save();
             }
             ToLastState();
-        };
+        }, "AddMoney");
     }
 
     public void OnPurchaseDisableAdsComplete(UnityEngine.Purchasing.Product product)
     {
-        GameControllers.instance.BuyNoAds();
+        AdManager.BuyNoAds();
 
         DisableAdsButton.SetActive(false);
         ToLastState();
@@ -228,7 +226,7 @@ public class LevelLoadButton : MonoBehaviour
             {
                 PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money") + 100000);
                 PlayerPrefs.Save();
-                GameControllers.instance.ShowAdsVideo();
+                AdManager.ShowInter("CheatCode");
             }
             currentKey.RemoveRange(0, currentKey.Count);
         }

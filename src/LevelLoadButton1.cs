@@ -394,7 +394,7 @@ public class LevelLoadButton1 : MonoBehaviour
     }
     public void OnPurchaseDisableAdsComplete(UnityEngine.Purchasing.Product product)
     {
-        GameControllers.instance.BuyNoAds();
+        AdManager.BuyNoAds();
 
 
 
@@ -404,10 +404,8 @@ public class LevelLoadButton1 : MonoBehaviour
     }
     public void OnWatchAds()
     {
-        GameControllers.instance.ShowAdsVideo();
-        // The callback is set after ShowAdsVideo has been called, and it returns to the last state
-        // whether or not the reward was granted.
-        GameControllers.instance.award = (bool success) =>
+        // It returns to the last state whether or not the reward was granted.
+        AdManager.ShowRewarded((bool success) =>
         {
             if (success)
             {
@@ -416,7 +414,7 @@ public class LevelLoadButton1 : MonoBehaviour
             }
 
             ToLastState();
-        };
+        }, "AddMoneyInGame");
     }
     public void PressTurbo()
     {
