@@ -28,7 +28,7 @@ public class VideoLoad : MonoBehaviour
     /// </summary>
     public static bool TutorialPassed
     {
-        get { return PlayerPrefs.GetInt("TutorialPassed", 0) == 1 || true; }
+        get { return PlayerPrefs.GetInt("TutorialPassed", 0) == 1; }
         set
         {
             // Save writes to disk at once, so the flag survives if the app is killed right after.

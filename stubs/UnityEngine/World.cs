@@ -177,15 +177,15 @@ namespace UnityEngine
 
         static bool Ready(Routine r)
         {
-            if (frame <= r.waitFrame) return false;
+            bool nextFrame = frame > r.waitFrame;
             switch (r.wait)
             {
-                case WaitForSeconds _: return time >= r.until - 1e-6;
-                case WaitForSecondsRealtime _: return realtime >= r.until - 1e-6;
+                case WaitForSeconds _: return nextFrame && time >= r.until - 1e-6;
+                case WaitForSecondsRealtime _: return nextFrame && realtime >= r.until - 1e-6;
                 case Coroutine c: return c.done;
                 case AsyncOperation op: return op.isDone;
                 case WWW www: return www.isDone;
-                default: return true;
+                default: return nextFrame;
             }
         }
 
