@@ -133,7 +133,7 @@ public class Game
         var sb = new StringBuilder(name + (go.tag != "Untagged" ? " [" + go.tag + "]" : "") + " at " + go.transform.position);
         foreach (Component c in go.GetComponents<Component>())
         {
-            sb.Append("\n" + c.GetType().Name);
+            sb.Append("\n" + c.GetType().Name + (c is Behaviour b && !b.enabled ? " (disabled)" : ""));
             for (Type t = c.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized)

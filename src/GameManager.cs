@@ -375,7 +375,7 @@ public class GameManager : MonoBehaviour
     public void OnWatchAds()
     {
         AdManager.ShowRewarded((bool suc) => {
-            if (!suc)
+            if (suc)
             {
                 PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money") + 1500);
                 PlayerPrefs.Save();

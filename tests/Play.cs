@@ -7,8 +7,15 @@ public static class Play
 {
     public static string PrefsPath;
 
+    static StringWriter log;
+
+    /// <summary>What the game printed since it started.</summary>
+    public static string Log { get { return log.ToString(); } }
+
     public static Game NewGame()
     {
+        log = new StringWriter();
+        System.Console.SetOut(log);
         PrefsPath = Path.GetTempFileName();
         return new Game(PrefsPath);
     }
@@ -22,9 +29,10 @@ public static class Play
         game.Command("tap");
         game.Command("wait 0.5");
         game.Command("click CloseTutorial");
-        game.Command("wait 0.5");
+        game.Command("wait 1.2");
         return game;
     }
 
     public static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
+    public static bool Active(string name) { return GameObject.Find(name) != null; }
 }

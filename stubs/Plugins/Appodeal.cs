@@ -1,5 +1,7 @@
-// Stand-in for the Appodeal ad network SDK: no picture is shown; show() reports the ad shown, then
-// closed, a rewarded video as finished, to the listeners set.
+// Stand-in for the Appodeal ad network SDK: no picture is shown; show() reports the ad shown and,
+// a second of real time later, closed (a rewarded video as finished) to the listeners set.
+using System;
+using System.Collections;
 using UnityEngine;
 using AppodealAds.Unity.Common;
 
@@ -45,18 +47,34 @@ namespace AppodealAds.Unity.Api
         {
             if ((adTypes & adType) == 0) return false;
             Debug.Log("Ad: " + (adType == REWARDED_VIDEO ? "rewarded video" : "interstitial") + " " + placement);
-            if (adType == REWARDED_VIDEO && rewardedListener != null)
+            IRewardedVideoAdListener rewarded = rewardedListener;
+            IInterstitialAdListener interstitial = interstitialListener;
+            if (adType == REWARDED_VIDEO) rewarded?.onRewardedVideoShown();
+            else interstitial?.onInterstitialShown();
+            var screen = new GameObject("Appodeal");
+            UnityEngine.Object.DontDestroyOnLoad(screen);
+            screen.AddComponent<AdScreen>().StartCoroutine(Close(screen, () =>
             {
-                rewardedListener.onRewardedVideoShown();
-                rewardedListener.onRewardedVideoFinished(1, "reward");
-                rewardedListener.onRewardedVideoClosed(true);
-            }
-            else if (adType == INTERSTITIAL && interstitialListener != null)
-            {
-                interstitialListener.onInterstitialShown();
-                interstitialListener.onInterstitialClosed();
-            }
+                if (adType == REWARDED_VIDEO)
+                {
+                    rewarded?.onRewardedVideoFinished(1, "reward");
+                    rewarded?.onRewardedVideoClosed(true);
+                }
+                else interstitial?.onInterstitialClosed();
+            }));
             return true;
         }
+
+        static IEnumerator Close(GameObject screen, Action close)
+        {
+            yield return new WaitForSecondsRealtime(1f);
+            UnityEngine.Object.Destroy(screen);
+            close();
+        }
+    }
+
+    /// <summary>The ad on screen, for as long as it shows.</summary>
+    public class AdScreen : MonoBehaviour
+    {
     }
 }

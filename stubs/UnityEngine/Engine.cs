@@ -41,6 +41,21 @@ namespace UnityEngine
             PlayerPrefs.Load();
         }
 
+        /// <summary>Builds a scene's objects as a scene file is read: each Awake runs once all of them are wired.</summary>
+        public static void Build(Action build)
+        {
+            World.suspendAwake++;
+            try
+            {
+                build();
+            }
+            finally
+            {
+                World.suspendAwake--;
+            }
+            foreach (GameObject root in World.roots.ToList()) World.AwakeTree(root);
+        }
+
         public static void RegisterPrefab(string path, GameObject prefab)
         {
             World.roots.Remove(prefab);
