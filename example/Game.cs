@@ -18,6 +18,7 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class Game
 {
+    static StandInServer server;
     static readonly Vector3 middle = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 
     public bool Ended { get { return Engine.QuitRequested; } }
@@ -27,8 +28,14 @@ public class Game
     {
         Engine.PrefsPath = prefsPath ?? Path.Combine(AppContext.BaseDirectory, "playerprefs.txt");
         Engine.Reset();
+        if (server == null) server = StandInServer.Start();
+        DownloadOBB.SourceUrl = server.Url + "AssetBundles/";
+        DownloadOBB.AssetBundlesInited = false;
+        DownloadOBB.CurrentLoadOperation = null;
+        DownloadOBB.CurrentLoadSceneOperation = null;
         GameControllers.NextScene = "start";
         Store.AnswerPaid(false);
+        Prefabs.Register();
         SceneManager.sceneLoaded -= Scenes.Build;
         SceneManager.sceneLoaded += Scenes.Build;
         SceneManager.LoadScene("intro");
@@ -41,7 +48,12 @@ public class Game
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return "";
         string arg = words.Length > 1 ? words[1] : "";
-        float number = words.Length > 2 ? Number(words[2]) : 0;
+        if (words[0] == "click" || words[0] == "inspect") arg = line.Trim().Substring(words[0].Length).Trim();
+        float number = 0;
+        if (words.Length > 2) float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+        GameObject car = GameObject.FindGameObjectWithTag("Player");
+        if ((words[0] == "drive" || words[0] == "crash" || words[0] == "enter" || words[0] == "exit") && car == null)
+            return Print("no car");
         switch (words[0])
         {
             case "wait":
@@ -80,16 +92,15 @@ public class Game
                 else CrossPlatformInputManager.SetButtonUp(arg);
                 break;
             case "drive":
-                GameObject car = GameObject.FindGameObjectWithTag("Player");
                 car.GetComponent<Rigidbody>().velocity = car.transform.forward * Number(arg);
                 break;
             case "crash":
-                Engine.Collide(GameObject.FindGameObjectWithTag("Player").GetComponent<Collider>(),
+                Engine.Collide(car.GetComponent<Collider>(),
                     GameObject.FindGameObjectWithTag(arg).GetComponent<Collider>(), new Vector3(0, 0, -number), true);
                 break;
             case "enter":
             case "exit":
-                GameObject other = words.Length > 2 ? GameObject.Find(words[2]) : GameObject.FindGameObjectWithTag("Player");
+                GameObject other = words.Length > 2 ? GameObject.Find(words[2]) : car;
                 Engine.Trigger(GameObject.Find(arg).GetComponent<Collider>(), other.GetComponentInChildren<Collider>(), words[0] == "enter");
                 break;
             case "show":

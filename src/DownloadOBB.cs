@@ -16,6 +16,7 @@ public class DownloadOBB : MonoBehaviour
     [SerializeField]
     private Text _loadingText;
     public  static bool AssetBundlesInited;
+    public static string SourceUrl = "http://203.0.113.10/AssetBundles/";
     public Image background;
     static float _downloadSize = 5f;
     private AsyncOperation async = null;
@@ -106,7 +107,7 @@ public class DownloadOBB : MonoBehaviour
 
     static void InitializeSourceUrl()
     {
-        AssetBundleManager.SetSourceAssetBundleURL("http://203.0.113.10/AssetBundles/");
+        AssetBundleManager.SetSourceAssetBundleURL(SourceUrl);
 
     }
     public IEnumerator Initialize()

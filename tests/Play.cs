@@ -33,6 +33,22 @@ public static class Play
         return game;
     }
 
+    /// <summary>From a new game through the menu (buying the first car) to level 0.</summary>
+    public static Game ToLevel()
+    {
+        Game game = ToMenu();
+        PlayerPrefs.SetInt("BUYCARS0", 0);
+        game.Command("click NextButton");
+        game.Command("wait 0.5");
+        game.Command("click PlayButton");
+        game.Command("wait 0.5");
+        game.Command("click PlayButton");
+        game.Command("wait 1.5");
+        return game;
+    }
+
+    public static GameObject Car { get { return GameObject.FindGameObjectWithTag("Player"); } }
+
     public static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
     public static bool Active(string name) { return GameObject.Find(name) != null; }
 }

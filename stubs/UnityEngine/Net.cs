@@ -23,6 +23,7 @@ namespace UnityEngine
     public class WWW : IDisposable
     {
         internal static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        static List<Task> inFlight = new List<Task>();
         Task task;
         long received, total;
         byte[] data;
@@ -69,6 +70,19 @@ namespace UnityEngine
                     _error = e.Message;
                 }
             });
+            lock (inFlight) inFlight.Add(task);
+        }
+
+        /// <summary>A frame lasts at least as long in real time as downloads in flight need, up to its own length.</summary>
+        internal static void AwaitInFlight(float seconds)
+        {
+            Task[] pending;
+            lock (inFlight)
+            {
+                inFlight.RemoveAll(t => t.IsCompleted);
+                pending = inFlight.ToArray();
+            }
+            if (pending.Length > 0) Task.WaitAll(pending, (int)(seconds * 1000));
         }
 
         public bool isDone { get { return task.IsCompleted; } }

@@ -191,6 +191,7 @@ namespace UnityEngine
 
         internal static void Frame(float step)
         {
+            WWW.AwaitInFlight(step);
             frame++;
             Time.unscaledDeltaTime = step;
             Time.deltaTime = step * Time.timeScale;
