@@ -52,7 +52,7 @@ public class Game
         float number = 0;
         if (words.Length > 2) float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
         GameObject car = GameObject.FindGameObjectWithTag("Player");
-        if ((words[0] == "drive" || words[0] == "crash" || words[0] == "enter" || words[0] == "exit") && car == null)
+        if ((words[0] == "drive" || words[0] == "crash" || words[0] == "enter" && words.Length < 3 || words[0] == "exit" && words.Length < 3) && car == null)
             return Print("no car");
         switch (words[0])
         {

@@ -13,7 +13,6 @@ public class MegaSuperTeleport : MonoBehaviour
         CheckOnTag(other.transform);
         if (cTag)
         {
-            car = other.gameObject;
             StartCoroutine(MoveCar());
         }
         cTag = false;
@@ -24,6 +23,7 @@ public class MegaSuperTeleport : MonoBehaviour
         if (trObj.CompareTag(Tag))
         {
             cTag = true;
+            car = trObj.gameObject;
         }
         else if (trObj.parent != null)
         {
