@@ -16,8 +16,7 @@ public static class Prefabs
             GameObject death = Asset("Effects/Death", "DeathEffect");
             GameObject debris = Asset("Effects/WheelDebris", "WheelDebris");
             debris.tag = "wheels";
-            GameObject car = Car(explosion, death, debris);
-            foreach (string name in Cars) Engine.RegisterPrefab("Cars/" + name, car);
+            foreach (string name in Cars) Engine.RegisterPrefab("Cars/" + name, Car(name, explosion, death, debris));
             Controls();
         });
     }
@@ -29,10 +28,10 @@ public static class Prefabs
         return go;
     }
 
-    /// <summary>The car: inactive until respawn shows it.</summary>
-    static GameObject Car(GameObject explosion, GameObject death, GameObject debris)
+    /// <summary>A car, each of the same build: inactive until respawn shows it.</summary>
+    static GameObject Car(string name, GameObject explosion, GameObject death, GameObject debris)
     {
-        var car = new GameObject("Car");
+        var car = new GameObject(name);
         car.tag = "Player";
         car.SetActive(false);
         car.AddComponent<Rigidbody>().mass = 1000;

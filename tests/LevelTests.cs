@@ -87,7 +87,7 @@ public class LevelTests
         Assert.Equal(1, PlayerPrefs.GetInt("CARS"));
         game.Command("wait 0.2");
         Assert.True(first == null);
-        Assert.NotNull(Play.Car);
+        Assert.Equal("Car1(Clone)", Play.Car.name);
 
         game.Command("click RestartButton");
         Assert.Equal("LoadScene", SceneManager.GetActiveScene().name);
