@@ -30,6 +30,7 @@ public class Game
         Engine.Reset();
         if (server == null) server = StandInServer.Start();
         DownloadOBB.SourceUrl = server.Url + "AssetBundles/";
+        InAppManager.ServerUrl = server.Url;
         DownloadOBB.AssetBundlesInited = false;
         DownloadOBB.CurrentLoadOperation = null;
         DownloadOBB.CurrentLoadSceneOperation = null;
@@ -87,6 +88,12 @@ public class Game
                 Engine.SetMouse(false, middle + new Vector3(Number(arg), 0, 0));
                 break;
             case "input":
+                InputField field = GameObject.Find(arg)?.GetComponent<InputField>();
+                if (field != null)
+                {
+                    field.text = line.Trim().Substring(line.Trim().IndexOf(arg) + arg.Length).Trim();
+                    break;
+                }
                 CrossPlatformInputManager.SetAxis(arg, number);
                 if (number != 0) CrossPlatformInputManager.SetButtonDown(arg);
                 else CrossPlatformInputManager.SetButtonUp(arg);
@@ -133,7 +140,7 @@ public class Game
         var sb = new StringBuilder();
         sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "scene: {0} timeScale: {1} gravity: {2}", SceneManager.GetActiveScene().name, Time.timeScale, Physics.gravity.y));
         foreach (Text text in Object.FindObjectsOfType<Text>()) sb.AppendLine(text.name + ": " + text.text);
-        sb.Append("buttons: " + string.Join(", ", Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name)));
+        sb.Append("buttons: " + string.Join(", ", Object.FindObjectsOfType<Button>().Where(b => b.enabled && b.interactable).Select(b => b.name)));
         return sb.ToString();
     }
 

@@ -56,6 +56,7 @@ public class InAppManager : MonoBehaviour
     public Transform donaterTransform;
     public GameObject donator;
     public DonaterObject donaters;
+    public static string ServerUrl = "https://donations.example/";
     void Start()
     {
         inAppButtonPanel.GetChild(type).GetComponent<Image>().sprite = inAppButtonPanel.GetChild(type).GetComponent<Button>().spriteState.pressedSprite;
@@ -152,7 +153,7 @@ public class InAppManager : MonoBehaviour
 
     IEnumerator Send(WWWForm form)
     {
-        WWW www = new WWW("https://donations.example/api.php", form);
+        WWW www = new WWW(ServerUrl + "api.php", form);
         yield return www;
         messagePanel.SetActive(true);
         if (!string.IsNullOrEmpty(www.error))
@@ -211,7 +212,7 @@ public class InAppManager : MonoBehaviour
 
     IEnumerator GetDonat(WWWForm form)
     {
-        WWW www = new WWW("https://donations.example/donat.php", form);
+        WWW www = new WWW(ServerUrl + "donat.php", form);
         yield return www;
         // Failures are only logged; the list stays as it was.
         if (!string.IsNullOrEmpty(www.error))
@@ -231,7 +232,7 @@ public class InAppManager : MonoBehaviour
                     // type is the tier index, so values above 2 mean $25 or more.
                     if(d.type > 2)
                     {
-                        go.GetComponentInChildren<Image>().gameObject.SetActive(true);
+                        go.GetComponentInChildren<Image>(true).gameObject.SetActive(true);
                     }
                 }
             }

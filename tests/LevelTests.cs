@@ -72,6 +72,22 @@ public class LevelTests
     }
 
     [Fact]
+    public void RewardedVideoInGameMutesTheCarWhileShownAndPays()
+    {
+        Game game = Play.ToLevel();
+        int money = PlayerPrefs.GetInt("money");
+        AudioListener listener = Play.Car.GetComponentInChildren<AudioListener>();
+        game.Command("key Escape");
+        game.Command("click AddMoneyWindow");
+        game.Command("click OnWatchAds");
+        Assert.False(listener.enabled);
+        game.Command("wait 1.1");
+        Assert.True(listener.enabled);
+        Assert.Equal(money + 1500, PlayerPrefs.GetInt("money"));
+        Assert.False(Play.Active("AddMoneyPanel"));
+    }
+
+    [Fact]
     public void ChangingCarInThePauseRespawnsItAndChangingMapOrRestartingReloads()
     {
         Game game = Play.ToLevel();
@@ -89,8 +105,10 @@ public class LevelTests
         Assert.True(first == null);
         Assert.Equal("Car1(Clone)", Play.Car.name);
 
+        PlayerPrefs.SetInt("ShowAdsShow", 3);
         game.Command("click RestartButton");
         Assert.Equal("LoadScene", SceneManager.GetActiveScene().name);
+        Assert.Contains("Ad: interstitial LoadGameScene", Play.Log);
         game.Command("wait 1.5");
         Assert.Equal("Crash_level_0", SceneManager.GetActiveScene().name);
 
