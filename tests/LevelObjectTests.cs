@@ -81,7 +81,7 @@ public class LevelObjectTests
         game.Command("input VerticalJoystick 0");
         game.Command("input HorizontalJoystick 1");
         game.Command("wait 0.5");
-        Assert.InRange(robot.transform.eulerAngles.y, 50, 60);
+        Assert.InRange(robot.transform.forward.x, 0.75f, 0.87f);
         game.Command("input HorizontalJoystick 0");
 
         game.Command("input Jump 1");

@@ -150,10 +150,10 @@ public class LevelTests
         Material glass = car.transform.Find("Glass").GetComponent<Renderer>().materials[0];
         game.Command("crash Terrain 10");
         Assert.Equal(1000, damage.HP);
-        Assert.Equal(new Vector2(0.01f, 0.01f), glass.GetTextureScale("_MainTex"));
+        Assert.Equal(0.01f, glass.textureScales["_MainTex"].x);
         game.Command("crash Terrain 20");
         Assert.Equal(800, damage.HP);
-        Assert.Equal(new Vector2(15, 15), glass.GetTextureScale("_MainTex"));
+        Assert.Equal(15, glass.textureScales["_MainTex"].x);
         Assert.NotNull(GameObject.Find("Explosion(Clone)"));
 
         game.Command("crash Terrain 30");

@@ -15,8 +15,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; } = Engine.Step;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time { get { return (float)World.time; } }
-        public static float unscaledTime { get { return (float)World.realtime; } }
-        public static float realtimeSinceStartup { get { return (float)World.realtime; } }
         public static int frameCount { get { return World.frame; } }
         public static float timeScale { get { return _timeScale; } set { _timeScale = Mathf.Max(0, value); } }
     }
@@ -30,13 +28,12 @@ namespace UnityEngine
 
     public static class Input
     {
-        static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
         static bool mouseHeld, mouseDown, mouseUp;
         public static Vector3 mousePosition { get; private set; }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
@@ -44,7 +41,7 @@ namespace UnityEngine
         internal static void SetKey(KeyCode key, bool isHeld)
         {
             if (isHeld && held.Add(key)) down.Add(key);
-            if (!isHeld && held.Remove(key)) up.Add(key);
+            if (!isHeld) held.Remove(key);
         }
         internal static void SetMouse(bool isHeld, Vector3 position)
         {
@@ -56,7 +53,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             down.Clear();
-            up.Clear();
             mouseDown = mouseUp = false;
         }
         internal static void Reset()
@@ -79,7 +75,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string persistentDataPath { get { return Path.GetDirectoryName(Path.GetFullPath(PlayerPrefs.path)); } }
         public static string identifier { get { return Engine.Identifier; } }
         public static SystemLanguage systemLanguage
         {
@@ -96,7 +91,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
@@ -136,8 +130,6 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
@@ -172,7 +164,6 @@ namespace UnityEngine
     {
         static int level = 2;
         public static void SetQualityLevel(int index) { level = index; }
-        public static int GetQualityLevel() { return level; }
     }
 
     public static class Caching

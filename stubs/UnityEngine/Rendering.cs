@@ -39,12 +39,10 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Color color = Color.white;
         public Dictionary<string, Vector2> textureScales = new Dictionary<string, Vector2>();
         public Material(string name) { this.name = name; }
-        internal Material Copy() { return new Material(name + " (Instance)") { color = color, textureScales = new Dictionary<string, Vector2>(textureScales) }; }
+        internal Material Copy() { return new Material(name + " (Instance)") { textureScales = new Dictionary<string, Vector2>(textureScales) }; }
         public void SetTextureScale(string propertyName, Vector2 scale) { textureScales[propertyName] = scale; }
-        public Vector2 GetTextureScale(string propertyName) { return textureScales.TryGetValue(propertyName, out Vector2 s) ? s : new Vector2(1, 1); }
     }
 
     public enum TextureFormat { RGB24, RGBA32, ARGB32 }
@@ -81,11 +79,7 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
     }
 
-    public struct AnimatorStateInfo
-    {
-        internal string state;
-        public bool IsName(string name) { return state == name; }
-    }
+    public struct AnimatorStateInfo { }
 
     /// <summary>Keeps the values set on it and the state played; nothing animates.</summary>
     public class Animator : Behaviour
@@ -100,11 +94,9 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0; }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
         public void SetTrigger(string name) { triggers.Add(name); }
         public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
-        public float GetLayerWeight(int layerIndex) { return layerWeights.TryGetValue(layerIndex, out float w) ? w : 0; }
         public void Play(string stateName) { state = stateName; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = state }; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
     }
 }
