@@ -9,12 +9,7 @@ public class LevelTests
     [Fact]
     public void LoadingDownloadsTheLevelsBundleWithProgressAndTheMenuComesWithoutOne()
     {
-        Game game = Play.ToMenu();
-        PlayerPrefs.SetInt("BUYCARS0", 0);
-        game.Command("click NextButton");
-        game.Command("wait 0.5");
-        game.Command("click PlayButton");
-        game.Command("wait 0.5");
+        Game game = Play.ToMapSelect();
         game.Command("click PlayButton");
         string progress = "";
         for (int i = 0; i < 60 && SceneManager.GetActiveScene().name == "LoadScene"; i++)

@@ -33,8 +33,8 @@ public static class Play
         return game;
     }
 
-    /// <summary>From a new game through the menu (buying the first car) to level 0.</summary>
-    public static Game ToLevel()
+    /// <summary>From a new game through the car select (the first car owned) to the map select.</summary>
+    public static Game ToMapSelect()
     {
         Game game = ToMenu();
         PlayerPrefs.SetInt("BUYCARS0", 0);
@@ -42,6 +42,13 @@ public static class Play
         game.Command("wait 0.5");
         game.Command("click PlayButton");
         game.Command("wait 0.5");
+        return game;
+    }
+
+    /// <summary>From a new game to level 0.</summary>
+    public static Game ToLevel()
+    {
+        Game game = ToMapSelect();
         game.Command("click PlayButton");
         game.Command("wait 1.5");
         return game;
