@@ -176,6 +176,4 @@ public class Game
         float f = PlayerPrefs.GetFloat(key, float.NaN);
         return float.IsNaN(f) ? PlayerPrefs.GetInt(key).ToString() : f.ToString(CultureInfo.InvariantCulture);
     }
-
-    public void Stop() { }
 }

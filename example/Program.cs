@@ -9,6 +9,5 @@ public static class Program
         string line;
         while (!game.Ended && (line = Console.ReadLine()) != null)
             game.Command(line);
-        game.Stop();
     }
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
 
         public bool isPlaying { get { return startedAt >= 0 && clip != null && World.realtime - startedAt < clip.length; } }
         public void Play() { startedAt = World.realtime; }
-        public void Stop() { startedAt = -1; }
     }
 
     public class AudioListener : Behaviour { }
@@ -74,7 +73,6 @@ namespace UnityEngine.Video
             if (!isPrepared) Prepare();
             isPlaying = isPrepared;
         }
-        public void Stop() { isPlaying = false; }
         public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { }
     }
 }

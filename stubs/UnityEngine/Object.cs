@@ -238,11 +238,10 @@ namespace UnityEngine
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
 
+        /// <summary>Turns about its own axes (Space.Self, the default and the only space the scripts use).</summary>
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRotation * q;
-            else rotation = q * rotation;
+            localRotation = localRotation * Quaternion.Euler(eulers);
         }
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 

@@ -49,7 +49,7 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
+        public Vector3 point;
         public float distance;
         public Collider collider;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
@@ -109,8 +109,6 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 relativeVelocity;
         public ContactPoint[] contacts = new ContactPoint[0];
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public struct ContactPoint
