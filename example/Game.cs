@@ -53,7 +53,7 @@ public class Game
         float number = 0;
         if (words.Length > 2) float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
         GameObject car = GameObject.FindGameObjectWithTag("Player");
-        if ((words[0] == "drive" || words[0] == "crash" || words[0] == "enter" && words.Length < 3 || words[0] == "exit" && words.Length < 3) && car == null)
+        if ((words[0] == "drive" || words[0] == "crash" || words[0] == "part" || words[0] == "enter" && words.Length < 3 || words[0] == "exit" && words.Length < 3) && car == null)
             return Print("no car");
         switch (words[0])
         {
@@ -104,6 +104,9 @@ public class Game
             case "crash":
                 Engine.Collide(car.GetComponent<Collider>(),
                     GameObject.FindGameObjectWithTag(arg).GetComponent<Collider>(), new Vector3(0, 0, -number), true);
+                break;
+            case "part":
+                Engine.Collide(car.GetComponent<Collider>(), GameObject.FindGameObjectWithTag(arg).GetComponent<Collider>(), Vector3.zero, false);
                 break;
             case "enter":
             case "exit":

@@ -480,8 +480,8 @@ public class Carousel : MonoBehaviour
 
     public bool Select()
     {
-        // The index is clamped to 0..7 whatever the length of objects is.
-        int pageCountChecker = Mathf.Clamp(curCount - 1, 0, 7);
+        // The index is clamped to the carousel's items, 0..objects.Length - 1.
+        int pageCountChecker = Mathf.Clamp(curCount - 1, 0, objects.Length - 1);
         // Only owned items (price 0) can be selected. Selecting saves the index and, for maps,
         // sets NextScene to Value plus the index.
         if (PlayerPrefs.GetInt("BUY" + Name + pageCountChecker, 0) == 0)

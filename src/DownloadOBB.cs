@@ -36,6 +36,7 @@ public class DownloadOBB : MonoBehaviour
         }
         else
         {
+            yield return StartCoroutine(GetFileSize(AssetBundleManager.BaseDownloadingURL + GameControllers.NextScene.ToLower()));
             AssetBundleLoadOperation request =AssetBundleManager.LoadLevelAsync(GameControllers.NextScene.ToLower(), GameControllers.NextScene, false);
             if (request == null)
             

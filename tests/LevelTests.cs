@@ -17,7 +17,7 @@ public class LevelTests
             if (Play.Active("_loadingText")) progress = Play.Text("_loadingText");
             Engine.Frame();
         }
-        Assert.Matches(@"^Downloading the level \(\d\.\d\d mb / 5\.00 mb\)$", progress);
+        Assert.Matches(@"^Downloading the level \(\d\.\d\d mb / 0\.13 mb\)$", progress);
         Assert.Equal("Crash_level_0", SceneManager.GetActiveScene().name);
         Engine.Frame();
         Assert.NotNull(Play.Car);
@@ -179,6 +179,12 @@ public class LevelTests
         Assert.True(Play.Active("buttonslow3") && !Play.Active("buttonslow2"));
         game.Command("drive 10");
         Assert.Equal(1, Time.timeScale);
+        game.Command("crash cars 30");
+        Assert.Equal(0.1f, Time.timeScale, 3);
+        game.Command("part cars");
+        Assert.Equal(1, Time.timeScale);
+        game.Command("enter Teleport ParkedCar");
+        Assert.Equal(GameObject.Find("TeleportTarget").transform.position, GameObject.Find("ParkedCar").transform.position);
         game.Command("drive 30");
         Assert.Equal(0.1f, Time.timeScale, 3);
         game.Command("click buttonslow3");

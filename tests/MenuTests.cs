@@ -104,6 +104,18 @@ public class MenuTests
         Assert.True(Play.Active("Selected"));
         game.Command("click PlayButton");
         Assert.Equal(1, PlayerPrefs.GetInt("CARS"));
+
+        PlayerPrefs.SetInt("money", 103000);
+        game.Command("wait 2");
+        for (int i = 0; i < 8; i++)
+        {
+            game.Command("click ArrowRight");
+            game.Command("wait 0.3");
+        }
+        game.Command("wait 0.3");
+        game.Command("click BuyButton");
+        game.Command("click PlayButton");
+        Assert.Equal(8, PlayerPrefs.GetInt("MAPS"));
     }
 
     [Fact]

@@ -23,7 +23,7 @@ namespace UnityEngine
     public class WWW : IDisposable
     {
         internal static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-        static List<Task> inFlight = new List<Task>();
+        internal static List<Task> inFlight = new List<Task>();
         Task task;
         long received, total;
         byte[] data;
@@ -73,7 +73,7 @@ namespace UnityEngine
             lock (inFlight) inFlight.Add(task);
         }
 
-        /// <summary>A frame lasts at least as long in real time as downloads in flight need, up to its own length.</summary>
+        /// <summary>A frame lasts at least as long in real time as downloads and requests in flight need, up to its own length.</summary>
         internal static void AwaitInFlight(float seconds)
         {
             Task[] pending;
@@ -110,7 +110,7 @@ namespace UnityEngine.Networking
         public AsyncOperation Send()
         {
             var op = new AsyncOperation();
-            Task.Run(async () =>
+            Task task = Task.Run(async () =>
             {
                 try
                 {
@@ -122,6 +122,7 @@ namespace UnityEngine.Networking
                 }
                 op.isDone = true;
             });
+            lock (WWW.inFlight) WWW.inFlight.Add(task);
             return op;
         }
 
