@@ -121,11 +121,7 @@ public class MenuTests
     [Fact]
     public void LockedMapCannotBePlayed()
     {
-        Game game = Play.ToMenu();
-        PlayerPrefs.SetInt("BUYCARS0", 0);
-        game.Command("click NextButton");
-        game.Command("click PlayButton");
-        game.Command("wait 0.3");
+        Game game = Play.ToMapSelect();
         game.Command("click ArrowRight");
         game.Command("wait 0.5");
         Assert.False(GameObject.Find("MapSelectPanel").GetComponent<Carousel>().Select());
