@@ -50,6 +50,8 @@ public class Carousel : MonoBehaviour
         // The swipe threshold scales with screen width. For example, a screen 1080 px wide gives
         // 27 px.
         swipeThrustHold = Screen.width / 40;
+        // Every item is taken to be as wide as the first one.
+        wide = objects[0].rect.width;
 
         for (int j = 0; j < objects.Length; j++)
         {
@@ -388,6 +390,9 @@ public class Carousel : MonoBehaviour
             PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money", 0) - PlayerPrefs.GetInt("BUY" + Name + (curCount - 1), 0));
             PlayerPrefs.SetInt("BUY" + Name + (curCount - 1), 0);
             PlayerPrefs.Save();
+            // Disabling the item's button lets FullUpdate attach the play listener in place of
+            // the buy one.
+            objects[curCount - 1].gameObject.GetComponent<Button>().enabled = false;
             FullUpdate();
         }
         else

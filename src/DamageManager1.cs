@@ -107,7 +107,7 @@ public class DamageManager1 : MonoBehaviour
         }
 
         // Once HP reaches zero the timer keeps running, and after 5 seconds Dead is called on
-        // every frame from then on.
+        // every frame from then on; it shows the death effect once.
         if (HP <= 0)
         {
             Timer += Time.deltaTime;//запустим таймер
@@ -129,8 +129,8 @@ public class DamageManager1 : MonoBehaviour
         Sensors();
     }
     /// <summary>
-    /// Each raycast may overwrite Time.timeScale, so the last one to run wins. SLOW 0 or 1 then
-    /// override all of them at the end of the method.
+    /// In SLOW mode 2, any ray that hits My_tag at speed slows time; a miss leaves the scale that
+    /// Update set. SLOW 0 (always slow) or 1 (off) then override all of them at the end.
     /// </summary>
     private void Sensors()
     {
@@ -144,22 +144,17 @@ public class DamageManager1 : MonoBehaviour
         sensorStartPos = poine.transform.position;
         sensorStartPos += poine.transform.forward * frontSensorStartPoint;
         // Slow motion is triggered only when the ray hits something tagged My_tag and the car's
-        // speed is above damage_ray.
+        // speed is above damage_ray, in SLOW mode 2 like the rays below.
         if (Physics.Raycast(sensorStartPos, transform.forward, out hit, sensorLength))
         {
             Debug.DrawLine(sensorStartPos, hit.point, Color.red);
             if (hit.transform.tag == My_tag)
             {
-                if ((gameObject.GetComponent<Rigidbody>().velocity.magnitude > damage_ray)&&(PlayerPrefs.GetInt("SLOW") == 1))
+                if ((gameObject.GetComponent<Rigidbody>().velocity.magnitude > damage_ray)&&(PlayerPrefs.GetInt("SLOW") == 2))
                 {
                     Time.timeScale = 0.1F;
                 }
             }
-        }
-        else
-        {
-            // now we assume that we are on terrain, go as normal
-            Time.timeScale = 1.0F;
         }
         if(underTank)
         {
@@ -178,11 +173,6 @@ public class DamageManager1 : MonoBehaviour
                     }
                 }
             }
-            else
-            {
-                // now we assume that we are on terrain, go as normal
-                Time.timeScale = 1.0F;
-            }
             if (Physics.Raycast(sensorStartPos, -transform.right, out hit, sensorLength*0.2f))
             {
                 Debug.DrawLine(sensorStartPos, hit.point,Color.green);
@@ -193,11 +183,6 @@ public class DamageManager1 : MonoBehaviour
                         Time.timeScale = 0.1F;
                     }
                 }
-            }
-            else
-            {
-                // now we assume that we are on terrain, go as normal
-                Time.timeScale = 1.0F;
             }
             if (Physics.Raycast(sensorStartPos, transform.right, out hit, sensorLength * 0.2f))
             {
@@ -210,11 +195,6 @@ public class DamageManager1 : MonoBehaviour
                     }
                 }
             }
-            else
-            {
-                // now we assume that we are on terrain, go as normal
-                Time.timeScale = 1.0F;
-            }
             if (Physics.Raycast(sensorStartPos, transform.up, out hit, sensorLength * 0.2f))
             {
                 Debug.DrawLine(sensorStartPos, hit.point, Color.green);
@@ -225,11 +205,6 @@ public class DamageManager1 : MonoBehaviour
                         Time.timeScale = 0.1F;
                     }
                 }
-            }
-            else
-            {
-                // now we assume that we are on terrain, go as normal
-                Time.timeScale = 1.0F;
             }
 
             //front right
@@ -245,11 +220,6 @@ public class DamageManager1 : MonoBehaviour
                     }
                 }
             }
-            else
-            {
-                // now we assume that we are on terrian, go as normal
-                Time.timeScale = 1.0F;
-            }
 
             if (Physics.Raycast(sensorStartPos, fl, out hit, sensorLength * 0.7f))
             {
@@ -261,11 +231,6 @@ public class DamageManager1 : MonoBehaviour
                         Time.timeScale = 0.1F;
                     }
                 }
-            }
-            else
-            {
-                // now we assume that we are on terrian, go as normal
-                Time.timeScale = 1.0F;
             }
 
             // The start point is rebuilt from scratch before the left offset, because the right
@@ -284,11 +249,6 @@ public class DamageManager1 : MonoBehaviour
                     }
                 }
             }
-            else
-            {
-                // now we assume that we are on terrian, go as normal
-                Time.timeScale = 1.0F;
-            }
             if (Physics.Raycast(sensorStartPos, fr, out hit, sensorLength * 0.8f))
             {
                 Debug.DrawLine(sensorStartPos, hit.point, Color.blue);
@@ -299,11 +259,6 @@ public class DamageManager1 : MonoBehaviour
                         Time.timeScale = 0.1F;
                     }
                 }
-            }
-            else
-            {
-                // now we assume that we are on terrian, go as normal
-                Time.timeScale = 1.0F;
             }
         }
         if ((PlayerPrefs.GetInt("SLOW") == 0))
@@ -318,8 +273,9 @@ public class DamageManager1 : MonoBehaviour
 
     public void Dead()
     {
-        if (effect)
+        if (effect && !Destroying)
         {
+            Destroying = true;
             Instantiate(effect, transform.position, transform.rotation);
         }
 

@@ -66,7 +66,10 @@ public class DownloadOBB : MonoBehaviour
         {
             uwr.method = "HEAD";
             yield return uwr.Send();
-            _downloadSize = float.Parse(uwr.GetResponseHeader("Content-Length"))/ Mathf.Pow(1024,2);
+            // A failed request or a missing Content-Length header leaves the size as it was.
+            float size;
+            if (float.TryParse(uwr.GetResponseHeader("Content-Length"), out size))
+                _downloadSize = size / Mathf.Pow(1024,2);
         }
     }
     IEnumerator LoadingPanel()

@@ -27,6 +27,7 @@ public class GameControllers : MonoBehaviour
     [SerializeField] private string[] _music;
     private int currentTrack;
     private bool _isMenu = true;
+    private bool loadingClip;
 
 
     public GameState GameState
@@ -157,8 +158,9 @@ public class GameControllers : MonoBehaviour
 
     void Update()
     {
-        // When a clip ends, the menu tune repeats, while in game the next track plays.
-        if (!source.isPlaying)
+        // When a clip ends, the menu tune repeats, while in game the next track plays. Nothing new
+        // is loaded while a clip is still loading.
+        if (!source.isPlaying && !loadingClip)
         {
             if (_isMenu)
                 LoadClip("Music/" + _menuMusic, (clip) =>
@@ -214,7 +216,13 @@ public class GameControllers : MonoBehaviour
     public void LoadClip(string fileName, Action<AudioClip> onLoadingCompleted)
     {
         // "Music/x" loads StreamingAssets/Music/x.ogg.
-        StartCoroutine(LoadClipCoroutine(Application.streamingAssetsPath + "/" + fileName + ".ogg", onLoadingCompleted));
+        loadingClip = true;
+        StartCoroutine(LoadClipCoroutine(Application.streamingAssetsPath + "/" + fileName + ".ogg", (clip) =>
+        {
+            loadingClip = false;
+            if (onLoadingCompleted != null)
+                onLoadingCompleted(clip);
+        }));
     }
 
     static System.Collections.IEnumerator LoadClipCoroutine(string file, Action<AudioClip> onLoadingCompleted) 

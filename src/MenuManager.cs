@@ -279,6 +279,8 @@ public class MenuManager : MonoBehaviour
         {
             yield return new WaitForSecondsRealtime(0.1f);
         }
+        // The screen can be read only once the frame is drawn.
+        yield return new WaitForEndOfFrame();
         Rect rectReadPicture = new Rect(0, 0, Screen.width, Screen.height);
         Texture2D tex = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         tex.ReadPixels(rectReadPicture, 0, 0);

@@ -242,11 +242,11 @@ public class PlayerMove : MonoBehaviour
             }
         }
 
-        // The footstep sound only plays while grounded and pushing forward past 0.3; the repeating
-        // invoke is cancelled on any other frame.
+        // The footstep sound only plays while grounded and pushing forward past 0.3; each such
+        // frame invokes it once, and the invoke is cancelled on any other frame.
         if (controller.isGrounded && v > 0.3f)
         {
-            InvokeRepeating("LaunchProjectile", 0f, 0f);
+            Invoke("LaunchProjectile", 0f);
         }
         else
         {

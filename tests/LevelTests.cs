@@ -164,8 +164,8 @@ public class LevelTests
         game.Command("crash Terrain 20");
         game.Command("wait 4.8");
         Assert.Null(GameObject.Find("DeathEffect(Clone)"));
-        game.Command("wait 0.3");
-        Assert.NotNull(GameObject.Find("DeathEffect(Clone)"));
+        game.Command("wait 1");
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "DeathEffect(Clone)");
     }
 
     [Fact]
@@ -185,6 +185,14 @@ public class LevelTests
         Assert.Equal(1, Time.timeScale);
         game.Command("enter Teleport ParkedCar");
         Assert.Equal(GameObject.Find("TeleportTarget").transform.position, GameObject.Find("ParkedCar").transform.position);
+        game.Command("drive 30");
+        Assert.Equal(0.1f, Time.timeScale, 3);
+        // Near the wall's end, or farther from it than all rays but the middle one reach, time
+        // still slows.
+        Play.Car.transform.position = new Vector3(-98, 0.5f, 0);
+        game.Command("drive 30");
+        Assert.Equal(0.1f, Time.timeScale, 3);
+        Play.Car.transform.position = new Vector3(0, 0.5f, -11.5f);
         game.Command("drive 30");
         Assert.Equal(0.1f, Time.timeScale, 3);
         game.Command("click buttonslow3");

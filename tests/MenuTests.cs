@@ -96,13 +96,16 @@ public class MenuTests
         game.Command("key Escape");
 
         game.Command("click ArrowLeft");
-        game.Command("wait 0.3");
+        game.Command("wait 0.5");
         game.Command("click BuyButton");
         Assert.Equal(500, PlayerPrefs.GetInt("money"));
         Assert.Equal(0, PlayerPrefs.GetInt("BUYCARS1"));
         game.Command("wait 0.5");
         Assert.True(Play.Active("Selected"));
-        game.Command("click PlayButton");
+        RectTransform car1 = (RectTransform)GameObject.Find("Car1").transform;
+        Assert.Equal(0, car1.anchoredPosition.x, 1);
+        Assert.Equal(car1.rect.width + 30, ((RectTransform)GameObject.Find("Car2").transform).anchoredPosition.x, 1);
+        game.Command("click Car1");
         Assert.Equal(1, PlayerPrefs.GetInt("CARS"));
 
         PlayerPrefs.SetInt("money", 103000);

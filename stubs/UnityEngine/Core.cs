@@ -184,6 +184,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 
     public class YieldInstruction { }
+
+    /// <summary>Nothing is drawn here, so the end of the frame is taken as the next frame.</summary>
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class Coroutine : YieldInstruction { internal bool done; }
     public sealed class WaitForSeconds : YieldInstruction
     {

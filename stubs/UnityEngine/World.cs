@@ -27,7 +27,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public double at;
-            public float rate;
         }
 
         internal static List<GameObject> roots = new List<GameObject>();
@@ -213,7 +212,7 @@ namespace UnityEngine
             foreach (Invoke inv in invokes.ToList())
                 if (time >= inv.at && Alive(inv.owner))
                 {
-                    inv.at = time + inv.rate;
+                    invokes.Remove(inv);
                     Call(inv.owner, inv.method);
                 }
 
