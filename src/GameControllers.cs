@@ -39,9 +39,9 @@ public class GameControllers : MonoBehaviour
             // one second.
             if (value != _gameState)
             {
-                var _t = _gameState;
+                var previous = _gameState;
                 _gameState = value;
-                GameStateChanged(_gameState, _t);
+                GameStateChanged(_gameState, previous);
             }
         }
     }
@@ -72,11 +72,11 @@ public class GameControllers : MonoBehaviour
 
         // Any system language outside this list falls back to English, loaded from
         // Languages/InAppEnglish.
-        List<string> temp = new List<string> { "Russian", "English" };
+        List<string> languages = new List<string> { "Russian", "English" };
 
         currentLanguage = Application.systemLanguage.ToString();
 
-        if (!temp.Contains(currentLanguage))
+        if (!languages.Contains(currentLanguage))
             currentLanguage = "English";
 
         dictionary = new Dictionary<string, string>();
@@ -100,8 +100,8 @@ public class GameControllers : MonoBehaviour
 
     public void LoadAllText()
     {
-        Text[] texts1 = (Text[])FindObjectsOfType(typeof(Text));
-        foreach (Text t in texts1)
+        Text[] texts = (Text[])FindObjectsOfType(typeof(Text));
+        foreach (Text t in texts)
         {
             if (dictionary.ContainsKey(t.name))
             {
@@ -115,7 +115,7 @@ public class GameControllers : MonoBehaviour
 
     public string GetWordOfCurrentLanguage(string key)
     {
-        return dictionary.ContainsKey(key) ? dictionary[key].ToString() : string.Empty;
+        return dictionary.ContainsKey(key) ? dictionary[key] : string.Empty;
     }
 
     public void ToInAppSceneLoad()
