@@ -72,11 +72,11 @@ public class GameManager : MonoBehaviour
         lastCarIndex = PlayerPrefs.GetInt("CARS");
         currentMoneyInGame.text = "$" + PlayerPrefs.GetInt("money");
         currentMoney.text = "$" + PlayerPrefs.GetInt("money");
-        foreach (AudioSource your_audio in (AudioSource[])FindObjectsOfType<AudioSource>())
+        foreach (AudioSource audioSource in FindObjectsOfType<AudioSource>())
 		{
-			if (your_audio.gameObject.name != "GameControllers")
+			if (audioSource.gameObject.name != "GameControllers")
 			{
-				your_audio.outputAudioMixerGroup = audios;
+				audioSource.outputAudioMixerGroup = audios;
 			}
 		}
         CheckOnSlow();
@@ -235,17 +235,17 @@ public class GameManager : MonoBehaviour
         nitroValue.fillAmount = (maxNitroTime - curNitroTime) / maxNitroTime;
         if (FindObjectOfType<VehicleController>())
         {
-            float speedF = FindObjectOfType<VehicleController>().speed;
-            turn = speedF < -2 ? -1 : speedF >= -2 && speedF <= 2 ? -2 : speedF < 20 ? 1 : speedF < 20 ? 1 : speedF < 40 ? 2 : speedF < 60 ? 3 : speedF < 80 ? 4 : speedF < 100 ? 5 : 6;
-            SpeedText.text = Mathf.Abs(Mathf.FloorToInt(turn == -2 ? 0 : speedF)).ToString();
-            TurnText.text = turn == -1 ? "R" : turn == -2 ? "N" : turn.ToString();
+            float speed = FindObjectOfType<VehicleController>().speed;
+            gear = speed < -2 ? -1 : speed >= -2 && speed <= 2 ? -2 : speed < 20 ? 1 : speed < 40 ? 2 : speed < 60 ? 3 : speed < 80 ? 4 : speed < 100 ? 5 : 6;
+            SpeedText.text = Mathf.Abs(Mathf.FloorToInt(gear == -2 ? 0 : speed)).ToString();
+            TurnText.text = gear == -1 ? "R" : gear == -2 ? "N" : gear.ToString();
         }
     }
 
     private float curNitroTime = 2;
     private float maxNitroTime = 2;
 
-    private int turn = 1;
+    private int gear = 1;
     public Text TurnText;
     public void Pause()
     {
@@ -374,8 +374,8 @@ public class GameManager : MonoBehaviour
 
     public void OnWatchAds()
     {
-        AdManager.ShowRewarded((bool suc) => {
-            if (suc)
+        AdManager.ShowRewarded((bool success) => {
+            if (success)
             {
                 PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money") + 1500);
                 PlayerPrefs.Save();

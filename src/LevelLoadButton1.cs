@@ -50,7 +50,7 @@ public class LevelLoadButton1 : MonoBehaviour
 
     public Image nitroCircle, nitroValue;
 
-    int turn = 1;
+    int gear = 1;
     public Text TurnText;
 
     void Start()
@@ -194,7 +194,7 @@ public class LevelLoadButton1 : MonoBehaviour
         {
             // Rolls linearly over one second, e.g. from 1000 to 3000 it shows $2000 at half a
             // second.
-            currentMoney.text = "$" + Mathf.Floor((Mathf.Lerp(curMoney, PlayerPrefs.GetInt("money"), curTime / needTime)));
+            currentMoney.text = "$" + Mathf.Floor(Mathf.Lerp(curMoney, PlayerPrefs.GetInt("money"), curTime / needTime));
             curTime += Time.unscaledDeltaTime;
             yield return new WaitForSecondsRealtime(Time.unscaledDeltaTime);
         }
@@ -252,12 +252,12 @@ public class LevelLoadButton1 : MonoBehaviour
 
             // Below -2 is reverse, -2 to 2 is neutral, then one gear per 20 speed up to 6 from
             // 100; e.g. 45 gives gear 3.
-            turn = speed < -2 ? -1 : speed >= -2 && speed <= 2 ? -2 : speed < 20 ? 1 :
-             speed < 20 ? 1 : speed < 40 ? 2 : speed < 60 ? 3 : speed < 80 ? 4 : speed < 100 ? 5 : 6;
+            gear = speed < -2 ? -1 : speed >= -2 && speed <= 2 ? -2 : speed < 20 ? 1 :
+             speed < 40 ? 2 : speed < 60 ? 3 : speed < 80 ? 4 : speed < 100 ? 5 : 6;
 
             // Neutral shows 0, and reverse speed is shown without its sign.
-            SpeedText.text = (Mathf.Abs(Mathf.FloorToInt(turn == -2 ? 0 : speed))).ToString();
-            TurnText.text = turn == -1 ? "R" : turn == -2 ? "N" : turn.ToString();
+            SpeedText.text = Mathf.Abs(Mathf.FloorToInt(gear == -2 ? 0 : speed)).ToString();
+            TurnText.text = gear == -1 ? "R" : gear == -2 ? "N" : gear.ToString();
         }
 
     }

@@ -172,8 +172,8 @@ public class MenuManager : MonoBehaviour
 
     public void OnWatchAds()
     {
-        AdManager.ShowRewarded((bool suc) => {
-            if(suc)
+        AdManager.ShowRewarded((bool success) => {
+            if(success)
             {
                 PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money") + 1500);
                 PlayerPrefs.Save();
