@@ -59,10 +59,10 @@ public class LevelLoadButton : MonoBehaviour
 
         DisableAdsButton.SetActive(PlayerPrefs.GetInt("NoAdsBuy", 0) == 0);
 
-        musicButton.GetComponent<Image>().enabled = PlayerPrefs.GetInt("music", 0) == -80 ? true : false;
-        musicButton.transform.Find("On").GetComponent<Image>().enabled = PlayerPrefs.GetInt("music", 0) == 0 ? true : false;
-        soundButton.GetComponent<Image>().enabled = PlayerPrefs.GetInt("sound", 0) == -80 ? true : false;
-        soundButton.transform.Find("On").GetComponent<Image>().enabled = PlayerPrefs.GetInt("sound", 0) == 0 ? true : false;
+        musicButton.GetComponent<Image>().enabled = PlayerPrefs.GetInt("music", 0) == -80;
+        musicButton.transform.Find("On").GetComponent<Image>().enabled = PlayerPrefs.GetInt("music", 0) == 0;
+        soundButton.GetComponent<Image>().enabled = PlayerPrefs.GetInt("sound", 0) == -80;
+        soundButton.transform.Find("On").GetComponent<Image>().enabled = PlayerPrefs.GetInt("sound", 0) == 0;
 
         string curCar = "car_" + Random.Range(1,5);
         clip = Resources.Load<UnityEngine.Video.VideoClip>(curCar);
@@ -110,7 +110,7 @@ public class LevelLoadButton : MonoBehaviour
         BuyButton.gameObject.SetActive(false);
         PlayButton.gameObject.SetActive(true);
         PlayButton.onClick.RemoveAllListeners();
-        PlayButton.onClick.AddListener(() => SelectMap()); ;
+        PlayButton.onClick.AddListener(() => SelectMap());
         if (!backButtonClick) AdManager.ShowInter("SelectCar");
     }
 

@@ -51,11 +51,11 @@ public class MenuManager : MonoBehaviour
         musicButton.transform.Find("On").GetComponent<Image>().enabled = PlayerPrefs.GetInt("music", 0) == 0;
         soundButton.GetComponent<Image>().enabled = PlayerPrefs.GetInt("sound", 0) == -80;
         soundButton.transform.Find("On").GetComponent<Image>().enabled = PlayerPrefs.GetInt("sound", 0) == 0;
-        string name = "car_" + Random.Range(1, 5);
-        player.url = Application.streamingAssetsPath + "/Video/" + name + ".webm";
+        string videoName = "car_" + Random.Range(1, 5);
+        player.url = Application.streamingAssetsPath + "/Video/" + videoName + ".webm";
         player.Prepare();
         StartCoroutine(LoadVideo());
-        background.GetComponent<Image>().sprite = Resources.Load<Sprite>(name);
+        background.GetComponent<Image>().sprite = Resources.Load<Sprite>(videoName);
         currentMoney.text = "$" + PlayerPrefs.GetInt("money");
     }
 
@@ -222,13 +222,13 @@ public class MenuManager : MonoBehaviour
         //Чит выдача денег
         if(currentKey.Count >= lockKey.Count)
         {
-            bool flag = true;
+            bool match = true;
             for(int i = 0; i < lockKey.Count; i++)
             {
                 if (currentKey[i] != lockKey[i])
-                    flag = false;
+                    match = false;
             }
-            if(flag)
+            if(match)
             {
                 PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money") + 100000);
                 PlayerPrefs.Save();
