@@ -6,7 +6,7 @@ public class DamageManager1 : MonoBehaviour
     public GameObject NitroPrefab;
     public float damage_ray;
     public float damage_wheel;
-    private bool underTank;
+    private bool touchingCar;
     public float sensorLength = 30;
     public float frontSensorsAngle = 30;
     public float frontSensorStartPoint = 1;
@@ -50,7 +50,7 @@ public class DamageManager1 : MonoBehaviour
                 HP -= Damage;
                 // Money grows by one twentieth of the damage. Example: 100 damage adds 5 to
                 // add_money.
-                PlayerPrefs.SetFloat("add_money", PlayerPrefs.GetFloat("add_money") + (Damage) / 20);
+                PlayerPrefs.SetFloat("add_money", PlayerPrefs.GetFloat("add_money") + Damage / 20);
                 
                 // Each lost wheel raises the next threshold by 30, so wheels come off less and
                 // less often.
@@ -60,9 +60,9 @@ public class DamageManager1 : MonoBehaviour
                     Destroy(WHEELdest[i], 1f);
                     Damage = 0;
                     damage_wheel += 30;
-                    GameObject bg_gameObject = wheel_point[i].gameObject;
-                    WheelCollider bg = bg_gameObject.GetComponent<WheelCollider>();
-                    bg.enabled = false;//отключим коллайдер колеса
+                    GameObject wheelObject = wheel_point[i].gameObject;
+                    WheelCollider wheelCollider = wheelObject.GetComponent<WheelCollider>();
+                    wheelCollider.enabled = false;//отключим коллайдер колеса
                     i++;
                 }
             }
@@ -70,7 +70,7 @@ public class DamageManager1 : MonoBehaviour
         // Touching another car only counts in SLOW mode 2, where it forces slow motion.
         if ((collision.collider.tag == "cars")&& (PlayerPrefs.GetInt("SLOW") == 2))
         {
-            underTank = true;
+            touchingCar = true;
         }
     }
 
@@ -78,7 +78,7 @@ public class DamageManager1 : MonoBehaviour
     {
         if (other.collider.tag == "cars")
         {
-            underTank = false;
+            touchingCar = false;
         }
     }
 
@@ -156,7 +156,7 @@ public class DamageManager1 : MonoBehaviour
                 }
             }
         }
-        if(underTank)
+        if(touchingCar)
         {
             Time.timeScale = 0.1F;
         }

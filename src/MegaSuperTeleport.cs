@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class MegaSuperTeleport : MonoBehaviour
 {
-    bool cTag = false;
+    bool tagFound = false;
     public string Tag;
     public Transform target;
     private GameObject car;
@@ -11,23 +11,23 @@ public class MegaSuperTeleport : MonoBehaviour
     {
         // Parents are checked too, so a child collider of the tagged vehicle triggers the move.
         CheckOnTag(other.transform);
-        if (cTag)
+        if (tagFound)
         {
             StartCoroutine(MoveCar());
         }
-        cTag = false;
+        tagFound = false;
     }
 
-    void CheckOnTag(Transform trObj)
+    void CheckOnTag(Transform current)
     {
-        if (trObj.CompareTag(Tag))
+        if (current.CompareTag(Tag))
         {
-            cTag = true;
-            car = trObj.gameObject;
+            tagFound = true;
+            car = current.gameObject;
         }
-        else if (trObj.parent != null)
+        else if (current.parent != null)
         {
-            CheckOnTag(trObj.parent);
+            CheckOnTag(current.parent);
         }
     }
 

@@ -107,7 +107,7 @@ public class PlayerMove : MonoBehaviour
             Shield_weap = PlayerPrefs.GetInt("Shield_3_weap");
         }
     }
-    void LaunchProjectile()
+    void PlayFootstep()
     {
             if (!walk.isPlaying)
             {
@@ -246,11 +246,11 @@ public class PlayerMove : MonoBehaviour
         // frame invokes it once, and the invoke is cancelled on any other frame.
         if (controller.isGrounded && v > 0.3f)
         {
-            Invoke("LaunchProjectile", 0f);
+            Invoke("PlayFootstep", 0f);
         }
         else
         {
-            CancelInvoke("LaunchProjectile");
+            CancelInvoke("PlayFootstep");
         }
 
         transform.Rotate(new Vector3(0, h * Time.unscaledDeltaTime * TURN, 0));//поворот
@@ -300,7 +300,6 @@ public class PlayerMove : MonoBehaviour
     {
         animator = GetComponent<Animator>();
         CharacterController controller = GetComponent<CharacterController>();
-        Vector3 speead = animator.deltaPosition;
         if (controller.isGrounded)
         {
             // Example: Speed 1 and velocity.x 8 give xVelocity 2.

@@ -18,7 +18,7 @@ public class Teleport : MonoBehaviour
             if (!teleported)
             {
                 teleported = true;
-                other.gameObject.transform.position = target.gameObject.transform.position;
+                other.transform.position = target.position;
             }
         }
     }

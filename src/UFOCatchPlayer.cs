@@ -6,7 +6,7 @@ public class UFOCatchPlayer : MonoBehaviour {
 	public Material defaultMaterial;
 	public Material newMaterial;
 	private UFOFollowPlayer _followPlayer;
-	private bool cTag = false;
+	private bool tagFound = false;
 	// Use this for initialization
 	void Start () {
 		_followPlayer = GetComponentInParent<UFOFollowPlayer> ();
@@ -18,18 +18,18 @@ public class UFOCatchPlayer : MonoBehaviour {
 	IEnumerator Wait(Collider other){
 		yield return new WaitForSeconds (1f);
 		CheckOnTag (other.transform);
-		if (cTag)
+		if (tagFound)
 			_followPlayer.CatchPlayer (false);
-		cTag = false;
+		tagFound = false;
 	}
 
 	void OnTriggerEnter(Collider other){
 		// Catches only while chasing, or while CurType holds the enum's default value.
 		if (_followPlayer.CurType == FlyType.Follow || _followPlayer.CurType == default(FlyType)) {
 			CheckOnTag (other.transform);
-			if (cTag)
+			if (tagFound)
 				_followPlayer.CatchPlayer (true);
-			cTag = false;
+			tagFound = false;
 		}
 	}
 
@@ -42,13 +42,13 @@ public class UFOCatchPlayer : MonoBehaviour {
 	/// <summary>
 	/// Walks up the parents, so a collider on any child of the tagged object counts.
 	/// </summary>
-	void CheckOnTag(Transform trObj){
-		if (trObj.CompareTag (_followPlayer.Tag)) {
-			cTag = true;
+	void CheckOnTag(Transform current){
+		if (current.CompareTag (_followPlayer.Tag)) {
+			tagFound = true;
 			return;
 		}
-		if (trObj.parent != null)
-			CheckOnTag (trObj.parent);
+		if (current.parent != null)
+			CheckOnTag (current.parent);
 	}
 
 	public void ChangeColor(bool red) {

@@ -69,9 +69,9 @@ public class respawn : MonoBehaviour
         yield return new WaitForSeconds(Time.deltaTime);
         // Wheels already broken off still carry the wheels tag, so they are destroyed here so they
         // do not remain after the respawn.
-        foreach (GameObject gob in GameObject.FindGameObjectsWithTag("wheels"))//проверим, есть ли еще колеса, которые не стали частью тележки
+        foreach (GameObject wheel in GameObject.FindGameObjectsWithTag("wheels"))//проверим, есть ли еще колеса, которые не стали частью тележки
         {
-            Destroy(gob);
+            Destroy(wheel);
         }
         yield return new WaitForSeconds(Time.deltaTime);
         currentCar = car;

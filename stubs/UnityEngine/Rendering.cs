@@ -89,7 +89,6 @@ namespace UnityEngine
         public List<string> triggers = new List<string>();
         public Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         public string state = "";
-        public Vector3 deltaPosition { get { return Vector3.zero; } }
 
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0; }
