@@ -63,7 +63,7 @@ public class Carousel : MonoBehaviour
             {
                 // Items are laid out one step apart: item j sits at (wide +
                 // spaceBetweenProfileImages) * j.
-                objects[j].anchoredPosition = new Vector2((wide + spaceBetweenProfileImages) * (j), 0);
+                objects[j].anchoredPosition = new Vector2((wide + spaceBetweenProfileImages) * j, 0);
             }
         }
     }
@@ -192,7 +192,7 @@ public class Carousel : MonoBehaviour
             //Moving and Scaling
             for (int j = 0; j < objects.Length; j++)
             {
-                objects[j].anchoredPosition = new Vector2(screenPosition + (wide + spaceBetweenProfileImages) * (j), 0);
+                objects[j].anchoredPosition = new Vector2(screenPosition + (wide + spaceBetweenProfileImages) * j, 0);
                 if (side == "right")
                 {
                     // The focused item is shown at full size and opacity; every other item is
@@ -249,7 +249,7 @@ public class Carousel : MonoBehaviour
         //Check Buy or not (Select)
         for (int j = 0; j < objects.Length; j++)
         {
-            objects[j].anchoredPosition = new Vector2(screenPosition + (wide + spaceBetweenProfileImages) * (j), 0);
+            objects[j].anchoredPosition = new Vector2(screenPosition + (wide + spaceBetweenProfileImages) * j, 0);
             if (side == "right")
             {
                 if (j == pageCount - 1)
@@ -486,14 +486,14 @@ public class Carousel : MonoBehaviour
     public bool Select()
     {
         // The index is clamped to the carousel's items, 0..objects.Length - 1.
-        int pageCountChecker = Mathf.Clamp(curCount - 1, 0, objects.Length - 1);
+        int index = Mathf.Clamp(curCount - 1, 0, objects.Length - 1);
         // Only owned items (price 0) can be selected. Selecting saves the index and, for maps,
         // sets NextScene to Value plus the index.
-        if (PlayerPrefs.GetInt("BUY" + Name + pageCountChecker, 0) == 0)
+        if (PlayerPrefs.GetInt("BUY" + Name + index, 0) == 0)
         {
-            PlayerPrefs.SetInt(Name, pageCountChecker);
+            PlayerPrefs.SetInt(Name, index);
             if (Value != string.Empty)
-                GameControllers.NextScene = Value + pageCountChecker;
+                GameControllers.NextScene = Value + index;
             PlayerPrefs.Save();
             return true;
         }

@@ -79,12 +79,12 @@ public class InAppManager : MonoBehaviour
         // Indices at or above donats.Length are ignored; negative ones are not checked.
         if (donatType < donats.Length)
         {
-            foreach (Transform T in donatTypeTransform)
+            foreach (Transform child in donatTypeTransform)
             {
                 // Only children with an Image are treated as reward rows and removed.
-                if (T.gameObject.GetComponent<Image>())
+                if (child.gameObject.GetComponent<Image>())
                 {
-                    Destroy(T.gameObject);
+                    Destroy(child.gameObject);
                 }
             }
             // Un-highlight the previous tier before type changes, or two buttons stay marked.
@@ -106,8 +106,8 @@ public class InAppManager : MonoBehaviour
                     Instantiate(donatTypeTextPrefab, donatTypeTransform).GetComponentInChildren<Text>().text = s;
                 }
             }
-            string[] tS = GameControllers.instance.GetWordOfCurrentLanguage(donats[type]).Replace("*", "<color=#ff0000ff>*</color>").Split(new char[] { '+' });
-            foreach (string s in tS)
+            string[] ownTexts = GameControllers.instance.GetWordOfCurrentLanguage(donats[type]).Replace("*", "<color=#ff0000ff>*</color>").Split(new char[] { '+' });
+            foreach (string s in ownTexts)
             {
                 Instantiate(donatTypeTextPrefab, donatTypeTransform).GetComponentInChildren<Text>().text = s;
             }

@@ -44,12 +44,12 @@ public class UFOFollowPlayer : MonoBehaviour {
 	}
 
 	private void FollowTarget(){
-		// This is a travel time, not a distance: 120 units at speedFree 60 gives 2 s, and the Lerp
-		// fraction goes from 0 to 1 over that time.
-		float distance = Vector3.Distance (lastTargetPoint.position, startPosition)/speedFree;
+		// The travel time: 120 units at speedFree 60 give 2 s, and the Lerp fraction goes from 0 to
+		// 1 over that time.
+		float flyTime = Vector3.Distance (lastTargetPoint.position, startPosition)/speedFree;
 		pointToPointFlyTime += Time.deltaTime;
-		if (pointToPointFlyTime < distance) {
-			transform.position = Vector3.Lerp (startPosition, lastTargetPoint.position, pointToPointFlyTime/distance);
+		if (pointToPointFlyTime < flyTime) {
+			transform.position = Vector3.Lerp (startPosition, lastTargetPoint.position, pointToPointFlyTime/flyTime);
 			return;
 		}
 		SetNewTarget ();
@@ -63,14 +63,14 @@ public class UFOFollowPlayer : MonoBehaviour {
 		transform.position = transform.position + transform.forward * speed * Time.deltaTime;
 	}
 	private void SetNewTarget(){
-		Transform tempTarget;
+		Transform newTarget;
 		// Needs at least two distinct points, otherwise this loop does not end.
 		do {
-			tempTarget = TargetPoints [UnityEngine.Random.Range (0, TargetPoints.Length)];
-		} while (tempTarget == lastTargetPoint);
+			newTarget = TargetPoints [UnityEngine.Random.Range (0, TargetPoints.Length)];
+		} while (newTarget == lastTargetPoint);
 		startPosition = transform.position;
 		pointToPointFlyTime = 0;
-		lastTargetPoint = tempTarget;
+		lastTargetPoint = newTarget;
 	}
 
 	// Update is called once per frame

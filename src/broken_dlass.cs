@@ -5,7 +5,7 @@ public class broken_dlass : MonoBehaviour
     private Renderer rend;
     public int nomer_mat;
     private float scaleX;
-    private float damage_x;
+    private float hp;
     // Use this for initialization
     void Start()
     {
@@ -18,8 +18,8 @@ public class broken_dlass : MonoBehaviour
     {
         // The parent DamageManager1 is looked up every frame, and the glass has to be a child of
         // the car.
-        damage_x = GetComponentInParent<DamageManager1>().HP;
-        if (damage_x<950f)
+        hp = GetComponentInParent<DamageManager1>().HP;
+        if (hp<950f)
         {
             scaleX = 15f;
         }
